@@ -30,10 +30,8 @@ public class HowToPanel: MonoBehaviour
     public void NextButton()
     {
         pageNo++;
-        // The wrap test reads HowTo at the new index before checking it, and it compares the page
-        // number with the length of that page's string.
         if (pageNo >= HowToSteps.Length 
-            || pageNo >= TextSet.Get.HowTo[pageNo].Length)
+            || pageNo >= TextSet.Get.HowTo.Length)
         {
             BackToPageOne();
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Marker base with no members.
+/// Base of the scripts whose [HideInInspector] references are filled in OnValidate (see its other part).
 /// </summary>
-public abstract class InitMonoBehaviour : MonoBehaviour
+public abstract partial class InitMonoBehaviour : MonoBehaviour
 {
 }
