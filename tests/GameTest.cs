@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -31,6 +32,25 @@ public abstract class GameTest : IDisposable
         SceneManager.LoadScene(1);
         Engine.Frame();
         return Player.Do("wait 0");
+    }
+
+    /// <summary>
+    /// Relaunches on a saved board, in the game's own save keys: powers by cell index (x + 4y, y = 0
+    /// the bottom row), 0 a block, -1 empty; warnings as (cell, turns left).
+    /// </summary>
+    protected string LaunchWith(int[] powers, params (int cell, int turns)[] warnings)
+    {
+        for (int i = 0; i < powers.Length; i++)
+            if (powers[i] >= 0) PlayerPrefs.SetInt("Tile" + i, powers[i]);
+        foreach (var (cell, turns) in warnings)
+            PlayerPrefs.SetInt("Dum" + cell, turns);
+        return Launch();
+    }
+
+    /// <summary>The board's 16 cells as printed, top row first.</summary>
+    protected static string[] Cells(string screen)
+    {
+        return screen.Split('\n').Take(4).SelectMany(row => row.Split(' ', StringSplitOptions.RemoveEmptyEntries)).ToArray();
     }
 
     public void Dispose()
