@@ -22,7 +22,7 @@ public static class Player
         Console.WriteLine(Do("wait 1"));
         string line;
         while (!Application.hasQuit && (line = Console.ReadLine()) != null)
-            Console.Write(Do(line));
+            Console.WriteLine(Do(line));
     }
 
     /// <summary>Plays one typed line, runs one second of frames and gives the screen.</summary>

@@ -41,9 +41,7 @@ namespace UnityEngine
         }
 
         public void SetFloat(int nameID, float value) { floats[nameID] = value; }
-        public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
-        public float GetFloat(int nameID) { return floats.TryGetValue(nameID, out var v) ? v : 0; }
-        public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
+        public float GetFloat(string name) { return floats.TryGetValue(Shader.PropertyToID(name), out var v) ? v : 0; }
     }
 
     public class Renderer : Component
@@ -51,11 +49,7 @@ namespace UnityEngine
         Material own;
         public Material sharedMaterial { get; set; } = new Material(Shader.Find("Standard"));
         // The renderer's own copy, made on first read.
-        public Material material
-        {
-            get { return own ?? (own = sharedMaterial = new Material(sharedMaterial)); }
-            set { own = sharedMaterial = value; }
-        }
+        public Material material { get { return own ?? (own = sharedMaterial = new Material(sharedMaterial)); } }
     }
 
     public class MeshRenderer : Renderer { }

@@ -59,7 +59,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white { get { return new Color(1, 1, 1); } }
         public static Color grey { get { return new Color(.5f, .5f, .5f); } }
-        public static Color gray { get { return grey; } }
         public static Color yellow { get { return new Color(1, .92f, .016f); } }
         public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
         public static bool operator !=(Color a, Color b) { return !(a == b); }
@@ -82,6 +81,5 @@ namespace UnityEngine
         public static void InitState(int seed) { random = new System.Random(seed); }
         public static float value { get { return (float)random.NextDouble(); } }
         public static int Range(int min, int max) { return min < max ? random.Next(min, max) : min; }
-        public static float Range(float min, float max) { return min + (max - min) * value; }
     }
 }

@@ -181,8 +181,6 @@ namespace UnityEngine
             parentTransform = value;
             value?.children.Add(this);
         }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
