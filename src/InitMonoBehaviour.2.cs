@@ -31,7 +31,10 @@ public abstract partial class InitMonoBehaviour : MonoBehaviour
                     field.SetValue(this, array);
                 }
                 else
-                    field.SetValue(this, GetComponent(fieldType) ?? FindObjectOfType(fieldType));
+                {
+                    var own = GetComponent(fieldType);
+                    field.SetValue(this, own ? own : FindObjectOfType(fieldType));
+                }
             }
         }
     }
