@@ -102,9 +102,9 @@ namespace UnityEngine
             Application.isPlaying = false;
         }
 
-        public static void Run(float seconds, Action input = null)
+        public static void Run(float seconds)
         {
-            for (float end = Time.time + seconds - Time.deltaTime / 2; Time.time < end;) Frame(input);
+            for (float end = Time.time + seconds - Time.deltaTime / 2; Time.time < end;) Frame();
         }
 
         static IEnumerable<T> Live<T>()
