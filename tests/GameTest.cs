@@ -47,6 +47,14 @@ public abstract class GameTest : IDisposable
         return Launch();
     }
 
+    /// <summary>Resumes a saved board of two 2s in the bottom row and merges them with a swipe left.</summary>
+    protected void MergeTwoTwos()
+    {
+        LaunchWith(new[] { 1, 1 });
+        Player.Do("click Continue");
+        Player.Do("swipe left");
+    }
+
     /// <summary>The board's 16 cells as printed, top row first.</summary>
     protected static string[] Cells(string screen)
     {

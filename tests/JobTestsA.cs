@@ -147,9 +147,7 @@ public class JobTestsA : GameTest
     {
         PlayerPrefs.SetInt("Dustexp", 25000);
         PlayerPrefs.SetString("Duststool", "Stool1");
-        LaunchWith(new[] { 1, 1 });
-        Player.Do("click Continue");
-        Player.Do("swipe left");
+        MergeTwoTwos();
         // A merge of two 2s gives the seated friend 2 * 2.
         Assert.Equal(25004, Object.FindObjectOfType<Friends>().settings.First(s => s.Type == FriendType.Dust).exp);
 

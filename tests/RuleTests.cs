@@ -104,14 +104,12 @@ public class RuleTests : GameTest
     {
         PlayerPrefs.SetInt("Dustexp", 50000);
         PlayerPrefs.SetString("Duststool", "Stool1");
-        LaunchWith(new[] { 1, 1 });
-        Player.Do("click Continue");
-        Player.Do("swipe left");
+        MergeTwoTwos();
         var dust = Object.FindObjectOfType<Friends>().settings.First(set => set.Type == FriendType.Dust);
         Assert.Equal(50001, dust.exp);
         Assert.True(dust.isMaster);
         var screen = Player.Do("click Collection");
-        Assert.Contains("[DustCard]\n    (Dust)\n    Dust\n    (Star)\n", screen.Replace("\r", ""));
+        Assert.Contains("[DustCard]\n    (Dust)\n    Dust\n    (Star)\n", screen);
     }
 
     [Fact]
@@ -119,9 +117,7 @@ public class RuleTests : GameTest
     {
         PlayerPrefs.SetInt("AccCount1", 5);
         PlayerPrefs.SetInt("CurCount1", 2);
-        LaunchWith(new[] { 1, 1 });
-        Player.Do("click Continue");
-        Player.Do("swipe left");
+        MergeTwoTwos();
         Player.Do("click Bake");
         Player.Do("tap");
         Player.Do("tap");
