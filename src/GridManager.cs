@@ -195,8 +195,8 @@ public class GridManager : InitMonoBehaviour
         }
 
         GameOverAnimator.SetActive(true);
-        // Waits for the mouse button to be held, then bakes the board.
-        yield return new WaitUntil(() => Input.GetMouseButton(0));
+        // Waits for a new press of the mouse button, then bakes the board.
+        yield return new WaitUntil(() => Input.GetMouseButtonDown(0));
 
         Bakery.Bake();
     }

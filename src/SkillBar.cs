@@ -48,6 +48,7 @@ public class SkillBar : InitMonoBehaviour, ISaveLoad
             SkillAdsPotion.PassTurn();
 
         // A t of zero means the default duration.
+        StopAllCoroutines();
         StartCoroutine(FillAnim(tmp, current, t == 0 ? duration : t));
     }
 
@@ -100,6 +101,7 @@ public class SkillBar : InitMonoBehaviour, ISaveLoad
     {
         // Callers are expected to check CanCost first; no lower bound is applied here.
         current -= bars * SinglePerSwipe;
+        StopAllCoroutines();
         FillImages(current);
     }
 

@@ -40,7 +40,7 @@ public class TileCounter : MonoBehaviour, ISaveLoad
         Receipt receipt = FindObjectOfType<Receipt>();
         receipt.ShowReceipt(CurCount); 
         // The receipt stays until the next tap or click.
-        yield return new WaitUntil(() => Input.GetMouseButton(0));
+        yield return new WaitUntil(() => Input.GetMouseButtonDown(0));
         FriendGet fg = FindObjectOfType<FriendGet>();
         // Power 10 is the 1024 tile and power 11 the 2048 tile; each unlocks its friend.
         if (CurCount[10] > 0)
