@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 using Xunit;
@@ -70,9 +69,8 @@ public class JobTestsB : GameTest
         var page = Play("click Settings", "click HowToButton");
         Assert.Contains("(HowTo1)\n  " + texts[0], page);
         // One screenshot more than there are text pages: the panel still closes after the last text.
-        var panel = UnityEngine.Object.FindObjectOfType<HowToPanel>();
-        var steps = typeof(HowToPanel).GetField("HowToSteps", BindingFlags.NonPublic | BindingFlags.Instance);
-        steps.SetValue(panel, ((Sprite[])steps.GetValue(panel)).Append(new Sprite()).ToArray());
+        Scenes.Set(UnityEngine.Object.FindObjectOfType<HowToPanel>(), "HowToSteps",
+            Enumerable.Range(1, 7).Select(i => new Sprite { name = "HowTo" + i }).ToArray());
         for (int i = 1; i < 6; i++)
             Assert.Contains($"(HowTo{i + 1})\n  " + texts[i], Player.Do("click Next"));
 
